@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
@@ -23,6 +25,11 @@ namespace TalsaVia
         private uint m_CP_MonitoredChannels;
         private bool m_initialized;
         private static TextBox errorTextBox;
+        private long m_lastStepTimestamp;   /** Stopwatch time of the previous step */
+        private byte[] m_request;
+        private byte[] m_expectedResponse;
+        private int m_cycles;
+        private const int ResponseTimeoutMs = 2000;
 
         /// <summary>
         /// Contructor of the main GUI windows of the application.
@@ -30,7 +37,8 @@ namespace TalsaVia
         public Form1()
         {
             InitializeComponent();
-            m_Protocol = ResourceCbx.SelectedItem.ToString();
+            // The resource list is empty until moduleNameChanged fills it.
+            m_Protocol = (ResourceCbx.SelectedItem ?? "").ToString();
             l_Iam_Start = true;
             l_PerformanceRunning = false;
 
@@ -609,6 +617,267 @@ namespace TalsaVia
                 // base class cleans up.
                 base.Dispose(false);
             }
+        }
+
+        private void Form1_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        /// <summary>
+        /// Releases the designer's components and a D-PDU API library still loaded.
+        /// </summary>
+        private void disposeComponents()
+        {
+            if (components != null)
+            {
+                components.Dispose();
+            }
+            Module1.deinitPduApi();
+        }
+
+        /// <summary>
+        /// Returns the time since the previous step as text such as "0.153 ms".
+        /// p_newRun marks the start of a run instead and returns "".
+        /// </summary>
+        private string GetLastTimeSpan(bool p_newRun)
+        {
+            long now = Stopwatch.GetTimestamp();
+            double milliseconds = (now - m_lastStepTimestamp) * 1000.0 / Stopwatch.Frequency;
+            m_lastStepTimestamp = now;
+            return p_newRun ? "" : milliseconds.ToString("0.000", CultureInfo.InvariantCulture) + " ms";
+        }
+
+        /// <summary>
+        /// Fills the module list with the modules of the D-PDU API library in DllPathTbx.
+        /// The library is loaded only for that.
+        /// </summary>
+        private void refreshAvailableModules()
+        {
+            string[] names = new string[0];
+            uint[] handles;
+
+            ModuleNameCbx.Items.Clear();
+            if (Module1.loadLibrary(DllPathTbx.Text) == E_PDU_ERROR.PDU_STATUS_NOERROR &&
+                Module1.construct() == E_PDU_ERROR.PDU_STATUS_NOERROR)
+            {
+                Module1.getModuleIds(out names, out handles);
+            }
+            Module1.deinitPduApi();
+            ModuleNameCbx.Items.AddRange(names);
+            if (names.Length > 0)
+            {
+                ModuleNameCbx.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Steps 0 to 3: loads the library, constructs the API and connects the chosen module.
+        /// A failed step leaves nothing loaded, so the next run starts clean.
+        /// </summary>
+        private unsafe bool InitPduApi(BackgroundWorker worker, DoWorkEventArgs e, uint p_channel)
+        {
+            string[] names;
+            uint[] handles;
+
+            GetLastTimeSpan(true);
+            Module1.writeLogStamp(Module1.g_hMod, p_channel, 0L);
+            bool ok = ReportProgress(worker, Module1.loadLibrary(DllPathTbx.Text), 0, e)
+                   && ReportProgress(worker, Module1.construct(), 1, e);
+            if (ok)
+            {
+                E_PDU_ERROR result = Module1.getModuleIds(out names, out handles);
+                int module = Array.IndexOf(names, m_moduleName);
+                if (result == E_PDU_ERROR.PDU_STATUS_NOERROR && module < 0)
+                {
+                    Module1.error("Module '" + m_moduleName + "' not found");
+                    result = E_PDU_ERROR.PDU_ERR_INVALID_PARAMETERS;
+                }
+                Module1.g_hMod = module < 0 ? Module1.PDU_HANDLE_UNDEF : handles[module];
+                ok = ReportProgress(worker, result, 2, e)
+                  && ReportProgress(worker, Module1.check("PDUModuleConnect", Module1.PDUModuleConnect(Module1.g_hMod)), 3, e);
+            }
+
+            if (!ok)
+            {
+                Module1.deinitPduApi();
+            }
+            else if (e != null)
+            {
+                e.Result = 0;
+            }
+            m_initialized = ok;
+            return ok;
+        }
+
+        /// <summary>
+        /// Steps 4 to 15: opens a link on p_protocol's resource, sets its unique response id table to
+        /// the Performance tab's request and response IDs and connects it.
+        /// </summary>
+        private unsafe bool InitProtocol(BackgroundWorker worker, DoWorkEventArgs e, uint p_channel, string p_protocol)
+        {
+            uint resourceId, baudrateId, hCLL = Module1.PDU_HANDLE_UNDEF;
+            uint[] uniqueIds = new uint[3];
+            PDU_UNIQUE_RESP_ID_TABLE_ITEM* pTable = null;
+            PDU_PARAM_ITEM* pBaudrate = null;
+
+            bool ok = ReportProgress(worker, Module1.getObjectId(Module1.PDU_OBJT_RESOURCE, p_protocol, &resourceId), 4, e)
+                   && ReportProgress(worker, Module1.check("PDUCreateComLogicalLink", Module1.PDUCreateComLogicalLink(Module1.g_hMod, null, resourceId, null, &hCLL, null)), 5, e);
+            Module1.g_hCLL = hCLL;
+            fixed (uint* pIds = uniqueIds)
+            {
+                ok = ok && ReportProgress(worker, Module1.getObjectId(Module1.PDU_OBJT_COMPARAM, "CP_CanPhysReqId", &pIds[0]), 6, e)
+                        && ReportProgress(worker, Module1.getObjectId(Module1.PDU_OBJT_COMPARAM, "CP_CanRespUUDTId", &pIds[1]), 7, e)
+                        && ReportProgress(worker, Module1.getObjectId(Module1.PDU_OBJT_COMPARAM, "CP_CanRespUSDTId", &pIds[2]), 8, e);
+            }
+            uint[] canIds = { (uint)PerfRequestIdUpDn.Value, (uint)PerfResponseIdUpDn.Value, (uint)PerfResponseIdUpDn.Value };
+            ok = ok && ReportProgress(worker, Module1.check("PDUGetUniqueRespIdTable", Module1.PDUGetUniqueRespIdTable(Module1.g_hMod, hCLL, &pTable)), 9, e)
+                    && ReportProgress(worker, Module1.setUniqueRespIdTable(hCLL, uniqueIds, canIds), 10, e)
+                    && ReportProgress(worker, Module1.check("PDURegisterEventCallback", Module1.PDURegisterEventCallback(Module1.g_hMod, hCLL, Module1.m_eventCallback)), 11, e)
+                    && ReportProgress(worker, Module1.getObjectId(Module1.PDU_OBJT_COMPARAM, "CP_Baudrate", &baudrateId), 12, e)
+                    && ReportProgress(worker, Module1.check("PDUGetComParam(CP_Baudrate)", Module1.PDUGetComParam(Module1.g_hMod, hCLL, baudrateId, &pBaudrate)), 13, e)
+                    && ReportProgress(worker, Module1.check("PDUSetComParam(CP_Baudrate)", Module1.PDUSetComParam(Module1.g_hMod, hCLL, pBaudrate)), 14, e)
+                    && ReportProgress(worker, Module1.check("PDUConnect", Module1.PDUConnect(Module1.g_hMod, hCLL)), 15, e);
+            if (pTable != null)
+            {
+                Module1.PDUDestroyItem(pTable);
+            }
+            if (pBaudrate != null)
+            {
+                Module1.PDUDestroyItem(pBaudrate);
+            }
+            return ok;
+        }
+
+        /// <summary>
+        /// Steps 16 to 20: takes down whatever InitPduApi and InitProtocol set up, even after a failed
+        /// or cancelled step.
+        /// </summary>
+        private void DeinitPduApi(BackgroundWorker worker, DoWorkEventArgs e, uint p_channel)
+        {
+            Module1.deinitPduApi((error, step) => ReportProgress(worker, error, step, e));
+            Module1.writeLogStamp(Module1.g_hMod, p_channel, 0L);
+            m_initialized = false;
+        }
+
+        /// <summary>
+        /// Reads hex bytes such as "0x1A 0x86"; anything else is an error on the Log tab and gives null.
+        /// </summary>
+        private static byte[] parseHexBytes(string p_name, string p_text)
+        {
+            try
+            {
+                byte[] bytes = p_text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(b => Convert.ToByte(b, 16)).ToArray();
+                if (bytes.Length > 0)
+                {
+                    return bytes;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            Module1.error(p_name + " '" + p_text + "' is no list of hex bytes");
+            return null;
+        }
+
+        /// <summary>
+        /// Takes the Performance tab's settings and starts the test that Module1.m_performanceTestType names.
+        /// </summary>
+        private void startPerformanceTest()
+        {
+            l_PerformanceRunning = true;
+            foreach (ListViewItem item in PerfTestList.Items)
+            {
+                item.Checked = false;
+                item.Text = item.Text.Replace("|| ", "");
+            }
+            m_request = parseHexBytes("Request Message", PerfRequestMsgTbx.Text);
+            m_expectedResponse = parseHexBytes("Expected Response", PerfResponseMsgTbx.Text);
+            m_cycles = (int)PerfCyclesUpDn.Value;
+            if (m_request == null || m_expectedResponse == null)
+            {
+                PerformanceTestWorkerCompleted(this, null);
+                return;
+            }
+            doPerformanceTestThread.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// The thread of the Performance test: initializes (codes 0 to 15), runs the test, reports its
+        /// error count (code 90) and duration (code 91), then deinitializes (codes 16 to 20).
+        /// </summary>
+        private void DoPerformanceTest(object sender, DoWorkEventArgs e)
+        {
+            if (InitPduApi(doPerformanceTestThread, e, 1))
+            {
+                if (InitProtocol(doPerformanceTestThread, e, 1, m_Protocol))
+                {
+                    int errors = runPerformanceTest();
+                    doPerformanceTestThread.ReportProgress(errors == 0 ? 90 : 190, errors.ToString());
+                    ReportProgress(doPerformanceTestThread, E_PDU_ERROR.PDU_STATUS_NOERROR, 91, e);
+                }
+                DeinitPduApi(doPerformanceTestThread, e, 1);
+            }
+        }
+
+        /// <summary>
+        /// Sync: one ComPrimitive a cycle, each awaited before the next. Async: all cycles started, then
+        /// all responses collected. Cyclic: one ComPrimitive of m_cycles cycles. Returns the count of
+        /// cycles whose response differed from the expected one or didn't come in time.
+        /// </summary>
+        private int runPerformanceTest()
+        {
+            bool cyclic = Module1.m_performanceTestType == T_PerformanceTestType.testType_CyclicTest;
+            bool sync = Module1.m_performanceTestType == T_PerformanceTestType.testType_SyncTest;
+            int cyclesPerStart = cyclic ? m_cycles : 1, pending = 0, errors = 0;
+            byte[] stale;
+
+            while (Module1.m_responses.TryTake(out stale))
+            {
+            }
+            for (int i = 0; i < (cyclic ? 1 : m_cycles) && !doPerformanceTestThread.CancellationPending; i++)
+            {
+                if (Module1.startComPrimitive(m_request, cyclesPerStart) == E_PDU_ERROR.PDU_STATUS_NOERROR)
+                {
+                    pending += cyclesPerStart;
+                }
+                else
+                {
+                    errors += cyclesPerStart;
+                }
+                if (sync)
+                {
+                    errors += collectResponses(ref pending);
+                }
+            }
+            return errors + collectResponses(ref pending);
+        }
+
+        /// <summary>
+        /// Takes p_pending responses and counts those that differ from the expected one. After one
+        /// timeout the rest are not waited for.
+        /// </summary>
+        private int collectResponses(ref int p_pending)
+        {
+            int errors = 0;
+            bool timedOut = false;
+            byte[] response;
+
+            for (; p_pending > 0; p_pending--)
+            {
+                if (!Module1.m_responses.TryTake(out response, timedOut ? 0 : ResponseTimeoutMs))
+                {
+                    timedOut = true;
+                    errors++;
+                    Module1.log("No response in time");
+                }
+                else if (!response.SequenceEqual(m_expectedResponse))
+                {
+                    errors++;
+                    Module1.log("Unexpected response " + BitConverter.ToString(response));
+                }
+            }
+            return errors;
         }
     }
 }

@@ -1,0 +1,18 @@
+/* Stand-in for Windows' kernel32 under Mono on Linux: the tester's LoadLibrary, GetProcAddress and
+ * FreeLibrary over dlopen, dlsym and dlclose. App.config maps kernel32.dll to this libkernel32.so. */
+#include <dlfcn.h>
+
+void *LoadLibrary(const char *lpFileName)
+{
+    return dlopen(lpFileName, RTLD_NOW | RTLD_LOCAL);
+}
+
+void *GetProcAddress(void *hModule, const char *lpProcName)
+{
+    return dlsym(hModule, lpProcName);
+}
+
+int FreeLibrary(void *hModule)
+{
+    return dlclose(hModule) == 0;
+}
