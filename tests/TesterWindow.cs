@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using TalsaVia;
@@ -12,6 +13,7 @@ namespace Tests
     /// </summary>
     public class TesterWindow : IDisposable
     {
+        public static readonly string StandIn = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDUAPI_STANDIN.dll");
         public readonly Form1 Form;
 
         public TesterWindow()
@@ -20,6 +22,24 @@ namespace Tests
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Form.Show();
             Pump(() => false, 300);
+        }
+
+        /// <summary>
+        /// Chooses the library as Browse does: its path into DllPathTbx, then the module list refreshed.
+        /// </summary>
+        public void ChooseLibrary(string path)
+        {
+            Get<TextBox>("DllPathTbx").Text = path;
+            Get<Button>("RefreshBtn").PerformClick();
+        }
+
+        /// <summary>
+        /// Presses button, then runs the message loop until its text reads done again.
+        /// </summary>
+        public void Run(string button, string done)
+        {
+            Get<Button>(button).PerformClick();
+            Pump(() => Get<Button>(button).Text == done);
         }
 
         public T Get<T>(string name) where T : Control
