@@ -102,6 +102,8 @@ namespace Tests
                 tabs.SelectedIndex = 3;
 
                 ethernet.Checked = true;
+                ethernet.Checked = false;
+                ethernet.Checked = true;
                 Assert.True(ethernet.Checked);
                 Assert.True(Module1.ethernet(1));
 

@@ -681,6 +681,8 @@ namespace TalsaVia
             uint[] handles;
 
             GetLastTimeSpan(true);
+            // A session that enableEthernetChanged left open would make PDUConstruct fail.
+            Module1.deinitPduApi();
             Module1.writeLogStamp(Module1.g_hMod, p_channel, 0L);
             bool ok = ReportProgress(worker, Module1.loadLibrary(DllPathTbx.Text), 0, e)
                    && ReportProgress(worker, Module1.construct(), 1, e);
