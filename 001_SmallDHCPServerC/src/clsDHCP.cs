@@ -61,7 +61,7 @@ namespace SmallDHCPServer_C
 
         const int ServerPort = 67;
         const int ClientPort = 68;
-        // Offsets of the fixed BOOTP header, then the magic cookie that starts the options.
+        // The options follow the fixed BOOTP header and its magic cookie.
         const int OptionsStart = 240;
         static readonly byte[] MagicCookie = { 99, 130, 83, 99 };
 
