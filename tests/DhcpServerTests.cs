@@ -41,7 +41,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ServerLeasesTheNextFreeAddressOfThePoolWithTheNetmask()
+        public void ServerLeasesTheNextFreeAddressOfThePoolWithTheNetmaskAndKeepsItForItsMac()
         {
             string id = Process.GetCurrentProcess().Id.ToString();
             string srv = "dhcps" + id, cli = "dhcpc" + id, script = Path.GetTempFileName();
@@ -55,16 +55,27 @@ namespace Tests
                 Ip("-n " + srv + " addr add 10.200.0.1/24 dev vs" + id);
                 Ip("-n " + srv + " link set vs" + id + " up");
                 Ip("-n " + srv + " link set lo up");
-                Ip("-n " + cli + " link set vc" + id + " up");
+                Ip("-n " + cli + " link set vc" + id + " address 02:00:00:00:00:01 up");
                 int rc;
                 Run("chmod", "+x " + script, out rc);
 
                 // The pool starts at the server's own address, which answers the ping probe.
                 server = Start("ip", "netns exec " + srv + " mono " + Exe + " 10.200.0.1 10.200.0.1 10.200.0.9 255.255.255.0");
-                string lease = Run("ip", "netns exec " + cli + " busybox udhcpc -i vc" + id + " -n -q -f -t 5 -s " + script, out rc);
+                string udhcpc = "netns exec " + cli + " busybox udhcpc -i vc" + id + " -n -q -f -t 5 -s " + script;
+                string lease = Run("ip", udhcpc, out rc);
 
                 Assert.Contains("LEASE 10.200.0.2 255.255.255.0", lease);
                 Assert.Equal(0, rc);
+
+                // Another Mac asks before the first one has taken its address up, so no ping answers for it.
+                Ip("-n " + cli + " link set vc" + id + " address 02:00:00:00:00:02");
+                Assert.Contains("LEASE 10.200.0.3 ", Run("ip", udhcpc, out rc));
+
+                // The first Mac, now answering pings on its address, asks again and keeps it.
+                Ip("-n " + cli + " link set vc" + id + " address 02:00:00:00:00:01");
+                Ip("-n " + cli + " addr add 10.200.0.2/24 dev vc" + id);
+                Run("ip", "netns exec " + cli + " busybox ping -c 1 -W 1 10.200.0.1", out rc);
+                Assert.Contains("LEASE 10.200.0.2 ", Run("ip", udhcpc + " -r 10.200.0.2", out rc));
             }
             finally
             {

@@ -11,6 +11,8 @@ namespace SmallDHCPServer_C
         public static bool DebLogWin = true;
         private clsDHCP cDhcp;
         System.Threading.Thread dHCPThread;
+        // The address offered or assigned to each Mac, so that it keeps it and no other Mac gets it.
+        System.Collections.Generic.Dictionary<string, string> Leases = new System.Collections.Generic.Dictionary<string, string>();
 
 
         public string startIP = null;
@@ -136,7 +138,7 @@ namespace SmallDHCPServer_C
 
                     IP = new System.Net.IPAddress(TestIPba);
 
-                } while (CheckAlive(IP.ToString()));
+                } while (Leases.ContainsValue(IP.ToString()) || CheckAlive(IP.ToString()));
 
                 if (DebLog) DebugPrint("GetIPAdd():EXIT " + IP.ToString());
 
@@ -157,9 +159,10 @@ namespace SmallDHCPServer_C
             if (DebLog) DebugPrint("cDhcp_Announced():ENTER [MacId=" + MacId + "]");
 
             d_DHCP.clear_dData();
-            d_DHCP.dData.IPAddr = GetIPAdd();
+            d_DHCP.dData.IPAddr = Leases.ContainsKey(MacId) ? Leases[MacId] : GetIPAdd();
             // With no free address, no offer is sent and the client gets no reply.
             if (d_DHCP.dData.IPAddr == null) { LogPrint("cDhcp_Announced():EXIT no free IP-address found"); return; }
+            Leases[MacId] = d_DHCP.dData.IPAddr;
             d_DHCP.dData.SubMask = NetMask;
             d_DHCP.dData.LeaseTime = LeaseTmInSeconds;
             d_DHCP.dData.ServerName = ServerNameS;
@@ -177,10 +180,10 @@ namespace SmallDHCPServer_C
             if (DebLog) DebugPrint("cDhcp_Request():ENTER [MacId=" + MacId + "]");
 
             d_DHCP.clear_dData();
-            // The address is probed again rather than taken from the offer, so it matches the
-            // offer only if the pool's ping answers have not changed since then.
-            d_DHCP.dData.IPAddr = GetIPAdd();
+            // A Mac that was offered or assigned an address before gets the same one again.
+            d_DHCP.dData.IPAddr = Leases.ContainsKey(MacId) ? Leases[MacId] : GetIPAdd();
             if (d_DHCP.dData.IPAddr == null) { LogPrint("cDhcp_Request():EXIT no free IP-address found"); return; }
+            Leases[MacId] = d_DHCP.dData.IPAddr;
             d_DHCP.dData.SubMask = NetMask;
             d_DHCP.dData.LeaseTime = LeaseTmInSeconds;
             d_DHCP.dData.ServerName = ServerNameS;
