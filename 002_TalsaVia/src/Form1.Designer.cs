@@ -203,7 +203,7 @@ namespace TalsaVia
             this.ConnectionTestList.TabIndex = 1;
             this.ConnectionTestList.UseCompatibleStateImageBehavior = false;
             this.ConnectionTestList.View = System.Windows.Forms.View.List;
-            this.ConnectionTestList.SelectedIndexChanged += new System.EventHandler(this.listView1_SelectedIndexChanged);
+            this.ConnectionTestList.SelectedIndexChanged += new System.EventHandler(this.ConnectionTestList_SelectedIndexChanged);
             // 
             // StartBtn
             // 

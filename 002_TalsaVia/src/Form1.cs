@@ -233,7 +233,7 @@ namespace TalsaVia
             l_Iam_Start = true;
         }
 
-        private void listView1_SelectedIndexChanged(object sender, EventArgs e)
+        private void ConnectionTestList_SelectedIndexChanged(object sender, EventArgs e)
         {
 
         }
