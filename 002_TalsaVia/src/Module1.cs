@@ -57,7 +57,6 @@ namespace TalsaVia
     }
 
     /* D-PDU API structures, fields in the standard's order with the platform's natural alignment */
-    public struct PDU_ITEM { public uint ItemType; }
     public unsafe struct PDU_DATA_ITEM { public uint ItemType; public void* pData; }
     public unsafe struct PDU_PARAM_ITEM { public uint ItemType; public uint ComParamId; public uint ComParamDataType; public uint ComParamClass; public void* pComParamData; }
     public unsafe struct PDU_MODULE_DATA { public uint ModuleTypeId; public uint hMod; public sbyte* pVendorModuleName; public sbyte* pVendorAdditionalInfo; public uint ModuleStatus; }
@@ -90,7 +89,6 @@ namespace TalsaVia
     public static unsafe class Module1
     {
         public const uint PDU_HANDLE_UNDEF = 0xFFFFFFFF;
-        public const uint PDU_ID_UNDEF = 0xFFFFFFFE;
         public const uint PDU_IT_IO_UNUM32 = 0x1000;
         public const uint PDU_IT_PARAM = 0x1200;
         public const uint PDU_IT_RESULT = 0x1300;
